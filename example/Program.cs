@@ -60,7 +60,7 @@ public static class Program
         }
     }
 
-    /// <summary>The scene's name, then what it shows: texts, sliders, the selection, animator states.</summary>
+    /// <summary>The scene's name, then what it shows: texts, sliders, buttons, animator states, the selection.</summary>
     public static void PrintScreen()
     {
         Console.WriteLine("== " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " ==");
@@ -75,6 +75,11 @@ public static class Program
             if (slider != null)
             {
                 Console.WriteLine(obj.name + ": " + slider.value.ToString("0.###", CultureInfo.InvariantCulture));
+            }
+            var button = obj.GetComponent<Button>();
+            if (button != null)
+            {
+                Console.WriteLine("[" + obj.name + "]" + (button.colors.normalColor.Equals(Color.white) ? "" : " greyed"));
             }
             var animator = obj.GetComponent<Animator>();
             if (animator != null && animator.stateName != null)

@@ -63,13 +63,14 @@ namespace UnityEngine
     /// <summary>A clip carries no samples: it plays as silence for its length.</summary>
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
-        public float length { get { return (float)samples / frequency; } }
+        private int _samples;
+        private int _frequency;
+
+        public float length { get { return (float)_samples / _frequency; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
+            return new AudioClip { name = name, _samples = lengthSamples, _frequency = frequency };
         }
     }
 
