@@ -137,6 +137,9 @@ public class JobTests : GameTest
         EngineLoop.Run(1.2f);
         Assert.Equal(new[] { "D", "F", "D" }, new[] { "EnemyWave1Note", "EnemyWave2Note", "EnemyWave3Note" }.Select(Text));
         Assert.Equal("BOOST", Text("EnemyWave2Percent"));
+        Assert.Equal(1f, Get<Text>("EnemyWave1Note").color.a);
+        Assert.Equal(0.5f, Get<Text>("PlayerWave1Note").color.a);
+        Assert.Equal(0.6f, Get<Image>("PlayerWave1Fade").color.a, 5);
 
         EngineLoop.Run(2.1f);
         Assert.Equal(0.79f + 0.2f * 0.264f, Ai.Happiness, 4);
