@@ -30,7 +30,6 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool destroyed;
 
         public string tag = "Untagged";
         public bool activeSelf { get; private set; } = true;
