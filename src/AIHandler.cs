@@ -389,7 +389,7 @@ public class AIHandler : MonoBehaviour
 
 	private FrequencyNote GetRandNote()
 	{
-		switch (Mathf.CeilToInt(Random.Range(0f, 6f)))
+		switch (Random.Range(0, 7))
 		{
             case 0:
                 return FrequencyNote.A;
@@ -412,7 +412,7 @@ public class AIHandler : MonoBehaviour
 
 	private FrequencyNote GetRandNote(FrequencyNote ignoreNote)
 	{
-		switch (Mathf.CeilToInt(Random.Range(0f, 6f)))
+		switch (Random.Range(0, 7))
 		{
             case 0:
                 if (ignoreNote == FrequencyNote.A)

@@ -85,7 +85,7 @@ public class RuleTests : GameTest
 
     [Theory]
     [InlineData(0f, 0f, "EAE|EEE|E([^E])\\1")]                  // neutral counts as Low
-    [InlineData(0.3f, 0f, "DBD|EDE|D([^D])\\1")]                // Low
+    [InlineData(0.3f, 0f, "DBD|EDE|DAA|DBB|DCC|DEE|DFF|DGG")]    // Low: a doubled random note, any but D
     [InlineData(0.3f, -0.25f, "DCG|DBD|EDE|D([^D])\\1")]        // Low with fear beside it
     [InlineData(0.5f, 0f, "DGD|DBD|DED")]                       // Medium
     [InlineData(-0.3f, 0.5f, "ABA|AGA|ACA|AEA")]                // Medium anger with sadness beside it

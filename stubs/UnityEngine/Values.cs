@@ -156,6 +156,12 @@ namespace UnityEngine
         {
             return min + (float)_random.NextDouble() * (max - min);
         }
+
+        // The integer form leaves max out.
+        public static int Range(int min, int max)
+        {
+            return _random.Next(min, max);
+        }
     }
 
     public static class Debug
