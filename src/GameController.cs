@@ -257,10 +257,10 @@ public class GameController : MonoBehaviour
                 || emotions[i] == EmotionType.Degrade)
             {
                 
-                float stringMod = boostStrength;
+                float strengthMod = boostStrength;
                 if (emotions[i] == EmotionType.Degrade)
                 {
-                    stringMod = degradeStrength;
+                    strengthMod = degradeStrength;
                 }
 
                 // Neighbour scaling multiplies whatever the neighbour has by then, and a neighbour
@@ -268,13 +268,13 @@ public class GameController : MonoBehaviour
                 // 0.132.
                 switch (i)
                 {
-                    case 0: noteStrengths[i+1] *= stringMod;
+                    case 0: noteStrengths[i+1] *= strengthMod;
                         break;
                     case 1:
-                        noteStrengths[i-1] *= stringMod;
-                        noteStrengths[i+1] *= stringMod;
+                        noteStrengths[i-1] *= strengthMod;
+                        noteStrengths[i+1] *= strengthMod;
                         break;
-                    case 2: noteStrengths[i - 1] *= stringMod;
+                    case 2: noteStrengths[i - 1] *= strengthMod;
                         break;
                     default:
                         break;
