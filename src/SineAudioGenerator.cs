@@ -60,10 +60,10 @@ public class SineAudioGenerator : MonoBehaviour
     {
         // Phase advance per output frame. For example, 440 Hz with pitchAdjust 2 gives 880 * pi /
         // 48000, about 0.0576 rad.
-        double sample = freq * Math.PI / SAMPLING_FREQ;
+        double phaseStep = freq * Math.PI / SAMPLING_FREQ;
         for (var i = 0; i < data.Length; i += channels)
         {
-            phase += sample;
+            phase += phaseStep;
 
             data[i] = (float)(gain * Math.Sin(phase));
 
