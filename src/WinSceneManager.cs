@@ -36,7 +36,7 @@ public class WinSceneManager : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        StartCoroutine(RunStuff());
+        StartCoroutine(FadeInAfterDelay());
     }
 
     public void LoadMapScene()
@@ -49,7 +49,7 @@ public class WinSceneManager : MonoBehaviour
         Application.Quit();
     }
 
-    IEnumerator RunStuff()
+    IEnumerator FadeInAfterDelay()
     {
         float alpha = 0.0f;
         yield return new WaitForSeconds(delay);
