@@ -349,7 +349,7 @@ public class AIHandler : MonoBehaviour
         // when no state is found.
         _gameController.HUD.RefreshEmotions();
 
-        string actedAnimState = string.Empty;
+        string chosenAnimState = string.Empty;
 
         // The first entry for the emotion is used whatever its level. Later entries replace it
         // when curLevel reaches their level, so the last qualifying entry in array order wins.
@@ -357,27 +357,27 @@ public class AIHandler : MonoBehaviour
         {
             if (animStates[idx].emotionType == CurrentEmotion)
             {
-                if (string.IsNullOrEmpty(actedAnimState))
+                if (string.IsNullOrEmpty(chosenAnimState))
                 {
-                    actedAnimState = animStates[idx].animState;
+                    chosenAnimState = animStates[idx].animState;
                 }
                 else if (curLevel >= animStates[idx].emotionLevel)
                 {
-                    actedAnimState = animStates[idx].animState;                    
+                    chosenAnimState = animStates[idx].animState;                    
                 }
             }
         }
 
-        if (!string.IsNullOrEmpty(actedAnimState))
+        if (!string.IsNullOrEmpty(chosenAnimState))
         {
             // An animTransition of zero or less switches state instantly instead of blending.
             if (animTransition > 0)
             {
-                _animator.CrossFade(actedAnimState, animTransition, 0);
+                _animator.CrossFade(chosenAnimState, animTransition, 0);
             }
             else
             {
-                _animator.Play(actedAnimState, 0);
+                _animator.Play(chosenAnimState, 0);
             }
         }
         else
